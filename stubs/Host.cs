@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (not Unity itself): the host's side, which the example and the tests
-// use in place of Unity's player: scenes in build order, the frame loop, the serializer and a print
-// of what a frame shows.
+// Stand-in for the Unity engine (not Unity itself): the host's side, used by the example and the
+// tests in place of Unity's player: scenes in build order, the frame loop, the serializer, and a
+// print of what a frame shows.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,17 +14,10 @@ namespace UnityEngine
 {
     public static class Host
     {
-        private class Routine
-        {
-            public MonoBehaviour owner;
-            public IEnumerator steps;
-            public double resumeAt;
-        }
-
+        private const BindingFlags AnyAccess = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
-        private static readonly List<Routine> routines = new List<Routine>();
+        private static readonly List<(MonoBehaviour owner, IEnumerator steps, double resumeAt)> routines = new List<(MonoBehaviour, IEnumerator, double)>();
         private static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
-        private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         // Scaled game time, for WaitForSeconds.
         private static double clock;
 
@@ -34,12 +27,10 @@ namespace UnityEngine
         internal static int? pending;
 
         /// <summary>
-        /// Forgets every scene and object, as a fresh start of the program.
+        /// Forgets every scene and object, as a fresh start of the program does.
         /// </summary>
         public static void Reset() {
-            foreach (var o in objects) {
-                o.destroyed = true;
-            }
+            objects.ForEach(o => o.destroyed = true);
             objects.Clear();
             scenes.Clear();
             routines.Clear();
@@ -50,24 +41,15 @@ namespace UnityEngine
             Time.timeScale = 1f;
         }
 
-        public static void AddScene(string name, Action build) {
-            scenes.Add((name, build));
-        }
+        public static void AddScene(string name, Action build) => scenes.Add((name, build));
 
-        public static void LoadFirst() {
-            Load(0);
-        }
+        public static void LoadFirst() => Load(0);
+
+        public static void Set(object target, string field, object value) => target.GetType().GetField(field, AnyAccess).SetValue(target, value);
 
         /// <summary>
-        /// Sets a serialized field, whatever its access, as Unity's serializer does.
-        /// </summary>
-        public static void Set(object target, string field, object value) {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
-        /// <summary>
-        /// One frame: a key and a mouse button (0 left, 1 right) may go down; a left click at
-        /// (x, y) in world units reaches OnMouseDown on the objects whose collider holds it.
+        /// One frame, in which a key and a mouse button (0 left, 1 right, at world point x, y) may
+        /// go down.
         /// </summary>
         public static void Frame(bool key = false, int button = -1, float x = 0f, float y = 0f) {
             Input.keyDown = key;
@@ -84,7 +66,7 @@ namespace UnityEngine
                     Call(behaviour, "Update");
                 }
             }
-            foreach (var routine in routines.ToList().Where(r => clock >= r.resumeAt - 1e-9)) {
+            foreach (var routine in routines.Where(r => clock >= r.resumeAt - 1e-9).ToList()) {
                 Step(routine);
             }
             Touch();
@@ -95,16 +77,11 @@ namespace UnityEngine
             Input.buttonDown = -1;
         }
 
-        /// <summary>
-        /// The scene's name, each shown label (after its parent's name where it has one) and each
-        /// shown sprite's object, position, facing angle in degrees and sprite name.
-        /// </summary>
         public static string Screen() {
             var screen = new StringBuilder("== " + active.name + "\n");
             foreach (var o in objects.Where(o => o.activeInHierarchy)) {
-                Transform parent = o.transform.parent;
                 foreach (var label in o.components.OfType<TextMeshProUGUI>().Where(l => l.enabled && l.text != "")) {
-                    screen.Append("  " + (parent != null ? parent.name + " > " : "") + label.text + "\n");
+                    screen.Append("  " + (o.transform.parent != null ? o.transform.parent.name + " > " : "") + label.text + "\n");
                 }
                 foreach (var sprite in o.components.OfType<SpriteRenderer>().Where(s => s.enabled && s.sprite != null)) {
                     Vector3 p = o.transform.position;
@@ -121,17 +98,12 @@ namespace UnityEngine
             return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
         }
 
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator steps) {
-            Step(new Routine { owner = owner, steps = steps });
-        }
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator steps) => Step((owner, steps, clock));
 
         private static List<MonoBehaviour> Behaviours() {
             return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
         }
 
-        /// <summary>
-        /// Start runs once, before the first Update, on active objects only.
-        /// </summary>
         private static void StartNew() {
             foreach (var behaviour in Behaviours().Where(b => !b.started && b.enabled)) {
                 if (behaviour && behaviour.gameObject.activeInHierarchy) {
@@ -141,21 +113,15 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Runs a coroutine to its next yield; it ends with its object.
-        /// </summary>
-        private static void Step(Routine routine) {
+        // Runs a coroutine to its next yield; it ends with its object.
+        private static void Step((MonoBehaviour owner, IEnumerator steps, double resumeAt) routine) {
             routines.Remove(routine);
             if (routine.owner && routine.steps.MoveNext()) {
-                routine.resumeAt = clock + (routine.steps.Current is WaitForSeconds wait ? wait.seconds : 0);
-                routines.Add(routine);
+                routines.Add((routine.owner, routine.steps, clock + (routine.steps.Current is WaitForSeconds wait ? wait.seconds : 0)));
             }
         }
 
-        /// <summary>
-        /// Each pair with a circle in it that starts to overlap is told once, on both sides, until
-        /// they part.
-        /// </summary>
+        // Each pair with a circle in it that starts to overlap is told once, on both sides, until they part.
         private static void Touch() {
             var colliders = Colliders();
             var entered = new List<(Collider2D, Collider2D)>();
@@ -179,15 +145,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Every object not kept by DontDestroyOnLoad goes, the scene's build step makes the new
-        /// ones, and their Start runs.
-        /// </summary>
         private static void Load(int index) {
             pending = null;
-            foreach (var o in objects.ToList().Where(o => !o.Kept)) {
-                Object.Destroy(o);
-            }
+            objects.Where(o => !o.Kept).ToList().ForEach(Object.Destroy);
             active = new Scene { name = scenes[index].name, buildIndex = index };
             loaded = true;
             scenes[index].build();
@@ -200,15 +160,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Messages are found by name, whatever their access.
-        /// </summary>
+        // Messages are found by name, whatever their access.
         private static void Call(MonoBehaviour behaviour, string message, params object[] args) {
-            var key = (behaviour.GetType(), message);
-            if (!messages.TryGetValue(key, out MethodInfo method)) {
-                messages[key] = method = key.Item1.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
-            method?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
+            behaviour.GetType().GetMethod(message, AnyAccess)?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
     }
 }
