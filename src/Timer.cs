@@ -22,6 +22,7 @@ public class Timer : MonoBehaviour {
         timerText.text = "Time Left: " + ((int)timer).ToString();
         // Reaching zero spends a life; the restart guard keeps later frames from charging again.
         if (timer <= 0) {
+            timeOutText.SetActive(true);
             PauseManager.RestartGameRightAway();
         }
     }

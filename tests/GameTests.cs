@@ -200,6 +200,19 @@ public class GameTests
     }
 
     [Fact]
+    public void WhenTheClockRunsOutTheTimeOutTextShowsAndAnyKeyReloads() {
+        Key();
+        Click(-12f, -6f);
+        Mouse attempt = Mouse;
+        Wait(120.1f);
+        Assert.Contains("TIME OUT", Host.Screen());
+        Key();
+        Assert.False(attempt);
+        Assert.Equal(9, ScoreManager.lifeCount);
+        Assert.DoesNotContain("TIME OUT", Host.Screen());
+    }
+
+    [Fact]
     public void AFailureWithNoLivesLeftEndsTheGame() {
         Key();
         ScoreManager.lifeCount = 0;
