@@ -61,7 +61,7 @@ namespace UnityEngine
                     Send(collider.gameObject, "OnMouseDown");
                 }
             }
-            foreach (var behaviour in Behaviours().Where(b => b.started)) {
+            foreach (var behaviour in Components<MonoBehaviour>().Where(b => b.started)) {
                 if (behaviour && behaviour.enabled && behaviour.gameObject.activeInHierarchy) {
                     Call(behaviour, "Update");
                 }
@@ -94,18 +94,16 @@ namespace UnityEngine
 
         internal static int IndexOf(string sceneName) => scenes.FindIndex(s => s.name == sceneName);
 
-        internal static List<Collider2D> Colliders() {
-            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+        internal static List<T> Components<T>() {
+            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
         }
+
+        internal static List<Collider2D> Colliders() => Components<Collider2D>().Where(c => c.enabled).ToList();
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator steps) => Step((owner, steps, clock));
 
-        private static List<MonoBehaviour> Behaviours() {
-            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-        }
-
         private static void StartNew() {
-            foreach (var behaviour in Behaviours().Where(b => !b.started && b.enabled)) {
+            foreach (var behaviour in Components<MonoBehaviour>().Where(b => !b.started && b.enabled)) {
                 if (behaviour && behaviour.gameObject.activeInHierarchy) {
                     behaviour.started = true;
                     Call(behaviour, "Start");

@@ -36,7 +36,7 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object {
-            return Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+            return Host.Components<T>().FirstOrDefault();
         }
 
         public static GameObject Instantiate(GameObject original, Transform parent) {

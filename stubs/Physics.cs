@@ -33,12 +33,9 @@ namespace UnityEngine
         public Vector2 size = new Vector2(1f, 1f);
 
         internal override float Distance(Vector2 point) {
-            double radians = -transform.angle * Math.PI / 180;
-            Vector2 offset = point - (Vector2)transform.position;
-            double localX = offset.x * Math.Cos(radians) - offset.y * Math.Sin(radians);
-            double localY = offset.x * Math.Sin(radians) + offset.y * Math.Cos(radians);
-            double outX = Math.Max(0, Math.Abs(localX) - size.x * Math.Abs(transform.localScale.x) / 2);
-            double outY = Math.Max(0, Math.Abs(localY) - size.y * Math.Abs(transform.localScale.y) / 2);
+            Vector2 local = Transform.Turned(point - (Vector2)transform.position, -transform.angle);
+            double outX = Math.Max(0, Math.Abs(local.x) - size.x * Math.Abs(transform.localScale.x) / 2);
+            double outY = Math.Max(0, Math.Abs(local.y) - size.y * Math.Abs(transform.localScale.y) / 2);
             return (float)Math.Sqrt(outX * outX + outY * outY);
         }
     }

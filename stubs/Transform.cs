@@ -40,6 +40,12 @@ namespace UnityEngine
             Turn(z, worldPosition);
         }
 
+        internal static Vector2 Turned(Vector2 offset, float degrees) {
+            double radians = degrees * Math.PI / 180;
+            return new Vector2((float)(offset.x * Math.Cos(radians) - offset.y * Math.Sin(radians)),
+                (float)(offset.x * Math.Sin(radians) + offset.y * Math.Cos(radians)));
+        }
+
         private void Move(Vector3 delta) {
             worldPosition = worldPosition + delta;
             foreach (var child in children) {
@@ -49,10 +55,7 @@ namespace UnityEngine
 
         private void Turn(float degrees, Vector3 pivot) {
             angle += degrees;
-            double radians = degrees * Math.PI / 180;
-            float dx = worldPosition.x - pivot.x, dy = worldPosition.y - pivot.y;
-            worldPosition = new Vector3(pivot.x + (float)(dx * Math.Cos(radians) - dy * Math.Sin(radians)),
-                pivot.y + (float)(dx * Math.Sin(radians) + dy * Math.Cos(radians)), worldPosition.z);
+            worldPosition = (Vector2)pivot + Turned(worldPosition - pivot, degrees);
             foreach (var child in children) {
                 child.Turn(degrees, pivot);
             }
