@@ -36,10 +36,10 @@ public class PauseManager : MonoBehaviour
         if (isRestarting) return;
         isRestarting = true;
 
-        // With no lives left the game-over scene is loaded, and the code below still runs in this
-        // frame.
+        // With no lives left the game is over: no life is spent and the level does not restart.
         if (ScoreManager.lifeCount == 0) {
             SceneManager.LoadScene("GameOverScene");
+            return;
         }
         ScoreManager.lifeCount--;
         SoundManager.Instance.playMouse();

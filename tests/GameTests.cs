@@ -219,6 +219,7 @@ public class GameTests
         Click(-12f, -6f);
         Host.Frame(button: 0);
         WaitFor("GameOverScene");
+        Assert.Equal(0, ScoreManager.lifeCount);
         Key();
         Assert.Equal("GameOverScene", Scene);
         Wait(0.5f);
