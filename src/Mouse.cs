@@ -134,11 +134,11 @@ public class Mouse : MonoBehaviour
         LayerMask starMask = LayerMask.GetMask("Star");
         // Starting one unit ahead keeps the cast from hitting the star just left; the 0.3 radius
         // gives a little aim tolerance.
-        RaycastHit2D hit2 = Physics2D.CircleCast(transform.position + transform.up * 1f, 0.3f, transform.up, Mathf.Infinity, starMask);
-        Debug.Log("hit1: " + hit2);
-        if (hit2.collider != null) {
-                Debug.Log("hit: " + hit2.collider.name);
-                destStar = hit2.transform.gameObject;
+        RaycastHit2D hit = Physics2D.CircleCast(transform.position + transform.up * 1f, 0.3f, transform.up, Mathf.Infinity, starMask);
+        Debug.Log("hit1: " + hit);
+        if (hit.collider != null) {
+                Debug.Log("hit: " + hit.collider.name);
+                destStar = hit.transform.gameObject;
         }
     }
 
